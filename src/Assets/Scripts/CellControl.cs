@@ -1,0 +1,128 @@
+using UnityEngine;
+
+public class CellControl : MonoBehaviour {
+
+	public const int NORTH = 0;
+	public const int EAST = 1;
+	public const int SOUTH = 2;
+	public const int WEST = 3;
+	
+	private bool[] directions = new bool[4];
+	public bool IsStatic;
+	public bool IsLit;
+	
+	public GameObject Unlit;
+	public GameObject Lit;
+	
+	public int x;
+	public int y;
+	
+	public Generator LevelGenerator;
+	
+	public bool North { get { return directions[(int)NORTH]; } set { directions[NORTH]=value; } }
+	public bool East { get { return directions[(int)EAST]; } set { directions[EAST]=value; } }
+	public bool South { get { return directions[(int)SOUTH]; } set { directions[SOUTH]=value; } }
+	public bool West { get { return directions[(int)WEST]; } set { directions[WEST]=value; } }
+
+	public void SetDirections(bool[] directions) {
+		this.directions = directions;
+		init();
+	}
+	
+	public void SetDirection(int direction) {
+		directions[direction] = true;
+		init();
+	}
+	
+	public void ResetDirection(int direction) {
+		directions[direction] = false;
+		init();
+	}
+	
+	public bool GetDirection(int direction) {
+		return directions[direction];
+	}
+	
+	public bool[] GetDirections() {
+		return directions;
+	}
+	
+	public void SetLit() {
+		Lit.gameObject.SetActive(true);
+		Unlit.gameObject.SetActive(false);
+		IsLit = true;
+	}
+	
+	public void SetUnlit() {
+		Lit.gameObject.SetActive(false);
+		Unlit.gameObject.SetActive(true);
+		IsLit = false;
+	}
+	
+	public void Rotate() {
+		if(!IsStatic) {
+			transform.Rotate(0,0,-90);
+		}
+	}
+	
+	void init() {
+		Unlit.GetComponent<WireControl>().SetDirections(directions);
+		Lit.GetComponent<WireControl>().SetDirections(directions);
+	}
+	
+	void OnMouseDown() {
+		if(IsStatic) {
+			return;
+		}
+		Rotate();
+		LevelGenerator.cellRotated(this.gameObject);
+	}
+	
+	public bool HasDirection(int direction) {
+		if(direction == NORTH && (
+			(transform.rotation.eulerAngles.z == 0 && directions[NORTH])
+			|| (transform.rotation.eulerAngles.z == 90 && directions[EAST])
+			|| (transform.rotation.eulerAngles.z == -270 && directions[EAST])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[SOUTH])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[SOUTH])
+			|| (transform.rotation.eulerAngles.z == -90 && directions[WEST])
+			|| (transform.rotation.eulerAngles.z == 270 && directions[WEST])
+		)) {
+			return true;
+		}
+		if(direction == EAST && (
+			(transform.rotation.eulerAngles.z == 0 && directions[EAST])
+			|| (transform.rotation.eulerAngles.z == 90 && directions[SOUTH])
+			|| (transform.rotation.eulerAngles.z == -270 && directions[SOUTH])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[WEST])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[WEST])
+			|| (transform.rotation.eulerAngles.z == -90 && directions[NORTH])
+			|| (transform.rotation.eulerAngles.z == 270 && directions[NORTH])
+		)) {
+			return true;
+		}
+		if(direction == SOUTH && (
+			(transform.rotation.eulerAngles.z == 0 && directions[SOUTH])
+			|| (transform.rotation.eulerAngles.z == -90 && directions[EAST])
+			|| (transform.rotation.eulerAngles.z == 270 && directions[EAST])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[NORTH])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[NORTH])
+			|| (transform.rotation.eulerAngles.z == 90 && directions[WEST])
+			|| (transform.rotation.eulerAngles.z == -270 && directions[WEST])
+		)) {
+			return true;
+		}
+		if(direction == WEST && (
+			(transform.rotation.eulerAngles.z == 0 && directions[WEST])
+			|| (transform.rotation.eulerAngles.z == 90 && directions[NORTH])
+			|| (transform.rotation.eulerAngles.z == -270 && directions[NORTH])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[EAST])
+			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[EAST])
+			|| (transform.rotation.eulerAngles.z == -90 && directions[SOUTH])
+			|| (transform.rotation.eulerAngles.z == 270 && directions[SOUTH])
+		)) {
+			return true;
+		}
+		return false;
+	}
+}
