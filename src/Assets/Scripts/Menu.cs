@@ -26,7 +26,7 @@ public class Menu : MonoBehaviour {
 		WidthText.GetComponent<Text>().text = width.ToString();
 		heighttext.text = height.ToString();
 		
-		while(height/width > 1.6) {
+		while(height/width > 1.6f) {
 			height--;
 			heightslider.value = height;
 			heighttext.text = height.ToString();
@@ -45,7 +45,7 @@ public class Menu : MonoBehaviour {
 		HeightText.GetComponent<Text>().text = height.ToString();
 		widthtext.text = width.ToString();
 		
-		if(height/width > 1.6) {
+		if(height/width > 1.6f) {
 			width++;
 			widthslider.value = width;
 			widthtext.text = width.ToString();
