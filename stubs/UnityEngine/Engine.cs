@@ -52,6 +52,10 @@ namespace UnityEngine {
 		public static float Ceil(float f) {
 			return System.MathF.Ceiling(f);
 		}
+
+		public static float Round(float f) {
+			return System.MathF.Round(f);
+		}
 	}
 
 	public static class Random {

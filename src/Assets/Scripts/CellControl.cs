@@ -79,47 +79,48 @@ public class CellControl : MonoBehaviour {
 	}
 	
 	public bool HasDirection(int direction) {
+		float angle = Mathf.Round(transform.rotation.eulerAngles.z) % 360;
 		if(direction == NORTH && (
-			(transform.rotation.eulerAngles.z == 0 && directions[NORTH])
-			|| (transform.rotation.eulerAngles.z == 90 && directions[EAST])
-			|| (transform.rotation.eulerAngles.z == -270 && directions[EAST])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[SOUTH])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[SOUTH])
-			|| (transform.rotation.eulerAngles.z == -90 && directions[WEST])
-			|| (transform.rotation.eulerAngles.z == 270 && directions[WEST])
+			(angle == 0 && directions[NORTH])
+			|| (angle == 90 && directions[EAST])
+			|| (angle == -270 && directions[EAST])
+			|| (Mathf.Abs(angle) == 180 && directions[SOUTH])
+			|| (Mathf.Abs(angle) == -180 && directions[SOUTH])
+			|| (angle == -90 && directions[WEST])
+			|| (angle == 270 && directions[WEST])
 		)) {
 			return true;
 		}
 		if(direction == EAST && (
-			(transform.rotation.eulerAngles.z == 0 && directions[EAST])
-			|| (transform.rotation.eulerAngles.z == 90 && directions[SOUTH])
-			|| (transform.rotation.eulerAngles.z == -270 && directions[SOUTH])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[WEST])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[WEST])
-			|| (transform.rotation.eulerAngles.z == -90 && directions[NORTH])
-			|| (transform.rotation.eulerAngles.z == 270 && directions[NORTH])
+			(angle == 0 && directions[EAST])
+			|| (angle == 90 && directions[SOUTH])
+			|| (angle == -270 && directions[SOUTH])
+			|| (Mathf.Abs(angle) == 180 && directions[WEST])
+			|| (Mathf.Abs(angle) == -180 && directions[WEST])
+			|| (angle == -90 && directions[NORTH])
+			|| (angle == 270 && directions[NORTH])
 		)) {
 			return true;
 		}
 		if(direction == SOUTH && (
-			(transform.rotation.eulerAngles.z == 0 && directions[SOUTH])
-			|| (transform.rotation.eulerAngles.z == -90 && directions[EAST])
-			|| (transform.rotation.eulerAngles.z == 270 && directions[EAST])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[NORTH])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[NORTH])
-			|| (transform.rotation.eulerAngles.z == 90 && directions[WEST])
-			|| (transform.rotation.eulerAngles.z == -270 && directions[WEST])
+			(angle == 0 && directions[SOUTH])
+			|| (angle == -90 && directions[EAST])
+			|| (angle == 270 && directions[EAST])
+			|| (Mathf.Abs(angle) == 180 && directions[NORTH])
+			|| (Mathf.Abs(angle) == -180 && directions[NORTH])
+			|| (angle == 90 && directions[WEST])
+			|| (angle == -270 && directions[WEST])
 		)) {
 			return true;
 		}
 		if(direction == WEST && (
-			(transform.rotation.eulerAngles.z == 0 && directions[WEST])
-			|| (transform.rotation.eulerAngles.z == 90 && directions[NORTH])
-			|| (transform.rotation.eulerAngles.z == -270 && directions[NORTH])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == 180 && directions[EAST])
-			|| (Mathf.Abs(transform.rotation.eulerAngles.z) == -180 && directions[EAST])
-			|| (transform.rotation.eulerAngles.z == -90 && directions[SOUTH])
-			|| (transform.rotation.eulerAngles.z == 270 && directions[SOUTH])
+			(angle == 0 && directions[WEST])
+			|| (angle == 90 && directions[NORTH])
+			|| (angle == -270 && directions[NORTH])
+			|| (Mathf.Abs(angle) == 180 && directions[EAST])
+			|| (Mathf.Abs(angle) == -180 && directions[EAST])
+			|| (angle == -90 && directions[SOUTH])
+			|| (angle == 270 && directions[SOUTH])
 		)) {
 			return true;
 		}
