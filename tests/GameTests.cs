@@ -72,7 +72,7 @@ public class GameTests : IDisposable {
 			float z = cell.transform.rotation.eulerAngles.z;
 			var before = Enumerable.Range(0, 4).Select(cell.HasDirection).ToArray();
 			scene.Command("click 2 3");
-			Assert.Equal((z + 270) % 360, cell.transform.rotation.eulerAngles.z);
+			Assert.Equal((Mathf.Round(z) + 270) % 360, Mathf.Round(cell.transform.rotation.eulerAngles.z) % 360);
 			Assert.All(Enumerable.Range(0, 4), side => Assert.Equal(before[side], cell.HasDirection((side + 1) % 4)));
 		}
 		var frame = scene.Board().First(c => c.x == -1 && c.y == 0).cell;

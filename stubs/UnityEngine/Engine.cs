@@ -27,8 +27,21 @@ namespace UnityEngine {
 		}
 	}
 
+	// A turn about z, the only axis the scripts turn about, kept as Unity keeps turns: a quaternion in floats, its Euler angles worked out when read.
 	public struct Quaternion {
-		public Vector3 eulerAngles;
+		public float z, w;
+
+		public static Quaternion operator *(Quaternion a, Quaternion b) {
+			return new Quaternion { z = a.w * b.z + a.z * b.w, w = a.w * b.w - a.z * b.z };
+		}
+
+		// In [0, 360), as Unity reports them.
+		public Vector3 eulerAngles {
+			get {
+				float degrees = System.MathF.Atan2(2 * w * z, 1 - 2 * z * z) * 180 / System.MathF.PI;
+				return new Vector3(0, 0, degrees < 0 ? degrees + 360 : degrees);
+			}
+		}
 	}
 
 	// A plain orthographic camera: a screen of pixelWidth x pixelHeight shows orthographicSize world units above and below its position.

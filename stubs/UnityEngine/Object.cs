@@ -105,18 +105,14 @@ namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
 		public Vector3 position;
 		public Vector3 localScale = new Vector3(1, 1, 1);
-		public Quaternion rotation;
+		public Quaternion rotation = new Quaternion { w = 1 };
 		Transform parent;
 		List<Transform> children = new List<Transform>();
 
-		// Rotations are kept as Euler angles in [0, 360), as Unity reports them; the scripts turn cells about z only.
+		// Turns by the z angle, as Unity does: multiplying by its quaternion in floats. The scripts turn cells about z only.
 		public void Rotate(float x, float y, float z) {
-			var angles = rotation.eulerAngles;
-			rotation.eulerAngles = new Vector3(Wrap(angles.x + x), Wrap(angles.y + y), Wrap(angles.z + z));
-		}
-
-		static float Wrap(float degrees) {
-			return (degrees % 360 + 360) % 360;
+			float half = z * System.MathF.PI / 360;
+			rotation = rotation * new Quaternion { z = System.MathF.Sin(half), w = System.MathF.Cos(half) };
 		}
 
 		public void SetParent(Transform parent) {
