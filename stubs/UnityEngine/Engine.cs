@@ -35,7 +35,7 @@ namespace UnityEngine {
 			return new Quaternion { z = a.w * b.z + a.z * b.w, w = a.w * b.w - a.z * b.z };
 		}
 
-		// In [0, 360), as Unity reports them.
+		// Degrees from 0 up to 360, as Unity reports them, off by a float's rounding.
 		public Vector3 eulerAngles {
 			get {
 				float degrees = System.MathF.Atan2(2 * w * z, 1 - 2 * z * z) * 180 / System.MathF.PI;
