@@ -19,10 +19,10 @@ public class CellControl : MonoBehaviour {
 	
 	public Generator LevelGenerator;
 	
-	public bool North { get { return directions[(int)NORTH]; } set { directions[NORTH]=value; } }
-	public bool East { get { return directions[(int)EAST]; } set { directions[EAST]=value; } }
-	public bool South { get { return directions[(int)SOUTH]; } set { directions[SOUTH]=value; } }
-	public bool West { get { return directions[(int)WEST]; } set { directions[WEST]=value; } }
+	public bool North { get { return directions[NORTH]; } set { directions[NORTH]=value; } }
+	public bool East { get { return directions[EAST]; } set { directions[EAST]=value; } }
+	public bool South { get { return directions[SOUTH]; } set { directions[SOUTH]=value; } }
+	public bool West { get { return directions[WEST]; } set { directions[WEST]=value; } }
 
 	public void SetDirections(bool[] directions) {
 		this.directions = directions;

@@ -40,22 +40,22 @@ public class WireControl : MonoBehaviour {
 	
 	
 	void init() {
-		if(directions[(int)NORTH]) {
+		if(directions[NORTH]) {
 			North.SetActive(true);
 		} else {
 			North.SetActive(false);
 		}
-		if(directions[(int)EAST]) {
+		if(directions[EAST]) {
 			East.SetActive(true);
 		} else {
 			East.SetActive(false);
 		}
-		if(directions[(int)SOUTH]) {
+		if(directions[SOUTH]) {
 			South.SetActive(true);
 		} else {
 			South.SetActive(false);
 		}
-		if(directions[(int)WEST]) {
+		if(directions[WEST]) {
 			West.SetActive(true);
 		} else {
 			West.SetActive(false);
