@@ -483,20 +483,20 @@ public class Generator : MonoBehaviour {
 	}
 	
 	public GameObject getNextLitCell(int x, int y, int side) {
-		if((x == 0 && side == 3) || (x == MaxWidth && side == 1) || (y == 0 && side == 2) || (y == MaxHeight && side == 0)) {
+		if((x == 0 && side == WEST) || (x == MaxWidth && side == EAST) || (y == 0 && side == SOUTH) || (y == MaxHeight && side == NORTH)) {
 			return null;
 		}
-		x += side == 3 ? -1 : side == 1 ? 1 : 0;
-		y += side == 0 ? 1 : side == 2 ? -1 : 0;
+		x += side == WEST ? -1 : side == EAST ? 1 : 0;
+		y += side == NORTH ? 1 : side == SOUTH ? -1 : 0;
 		return getLitObject(x,y);
 	}
 	
 	public GameObject getNextUnlitCell(int x, int y, int side) {
-		if((x == 0 && side == 3) || (x == MaxWidth && side == 1) || (y == 0 && side == 2) || (y == MaxHeight && side == 0)) {
+		if((x == 0 && side == WEST) || (x == MaxWidth && side == EAST) || (y == 0 && side == SOUTH) || (y == MaxHeight && side == NORTH)) {
 			return null;
 		}
-		x += side == 3 ? -1 : side == 1 ? 1 : 0;
-		y += side == 0 ? 1 : side == 2 ? -1 : 0;
+		x += side == WEST ? -1 : side == EAST ? 1 : 0;
+		y += side == NORTH ? 1 : side == SOUTH ? -1 : 0;
 		return getUnlitObject(x,y);
 	}
 	
@@ -511,20 +511,20 @@ public class Generator : MonoBehaviour {
 	}
 	
 	public GameObject getAdjacentCell(int x, int y, int side) {
-		x += side == 3 ? -1 : side == 1 ? 1 : 0;
-		y += side == 2 ? -1 : side == 0 ?  1 : 0;
+		x += side == WEST ? -1 : side == EAST ? 1 : 0;
+		y += side == SOUTH ? -1 : side == NORTH ?  1 : 0;
 		return getCell(x,y);
 	}
 	
 	public bool isNextBoundary(int x, int y, int side) {
-		if((x == 0 && side == 3) || (x == MaxWidth && side == 1) || (y == 0 && side == 2) || (y == MaxHeight && side == 0)) {
+		if((x == 0 && side == WEST) || (x == MaxWidth && side == EAST) || (y == 0 && side == SOUTH) || (y == MaxHeight && side == NORTH)) {
 			return true;
 		}
 		return false;
 	}
 	
 	public int invertSide(int side) {
-		return side == 3 ? 1 : side == 1 ? 3 : side == 0 ? 2 : 0;
+		return side == WEST ? EAST : side == EAST ? WEST : side == NORTH ? SOUTH : NORTH;
 	}
 	
 	public void newGame() {
