@@ -316,7 +316,7 @@ public class Generator : MonoBehaviour {
 				bool rotate = true;
 				while(rotate) {
 					control.Rotate();
-					rotate = Random.Range(0,2) == 1 ? true : false;
+					rotate = Random.Range(0,2) == 1;
 				}
 			}
 		}
