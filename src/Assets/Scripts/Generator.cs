@@ -185,7 +185,7 @@ public class Generator : MonoBehaviour {
 		}
 	}
 	
-	void TrimRectangles() {
+	void TrimTallRectangles() {
 		GameObject obj1;
 		GameObject obj2;
 		GameObject obj3;
@@ -245,7 +245,7 @@ public class Generator : MonoBehaviour {
 		}
 	}
 	
-	void TrimRectangles2() {
+	void TrimWideRectangles() {
 		GameObject obj1;
 		GameObject obj2;
 		GameObject obj3;
@@ -535,11 +535,11 @@ public class Generator : MonoBehaviour {
 			Debug.Log("t1");
 		}
 		if(Tuning >= 2) {
-			TrimRectangles();
+			TrimTallRectangles();
 			Debug.Log("t2");
 		}
 		if(Tuning >= 3) {
-			TrimRectangles2();
+			TrimWideRectangles();
 			Debug.Log("t3");
 		}
 		RotateStuff();
