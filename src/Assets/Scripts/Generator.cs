@@ -29,7 +29,6 @@ public class Generator : MonoBehaviour {
 		var blX = bl.x;
 		var blY = bl.y;
 		var trX = tr.x;
-		var trY = tr.y;
 		var trBlX = trX - blX;
 		var unit = trBlX / (MaxWidth + 2);
 		var scale = unit / 5;
@@ -337,7 +336,6 @@ public class Generator : MonoBehaviour {
 		int y = 0;
 		int nextX;
 		int nextY;
-		int depth = (int)Mathf.Ceil((MaxWidth>=MaxHeight?MaxHeight:MaxWidth)/2f);
 	
 		for(var i=0; i < 1; i++) {
 			x = i;
